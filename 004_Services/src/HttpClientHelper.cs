@@ -1,0 +1,32 @@
+using System;
+using System.Net.Http;
+
+namespace Services
+{
+    public class HttpClientHelper
+    {
+        private static HttpClient client;
+
+        /// <summary>
+        /// 获取客户端
+        /// </summary>
+        /// <param name="second">默认30s</param>
+        /// <returns></returns>
+        public static HttpClient GetClient(int second = -1)
+        {
+            int t = second;
+            if (second == -1)
+            {
+                t = 30;
+            }
+            if (client == null)
+            {
+                //只构造一次
+                client = new HttpClient();
+                client.DefaultRequestHeaders.Connection.Add("keep-alive");
+                client.Timeout = new TimeSpan(0, 0, t);
+            }
+            return client;
+        }
+    }
+}

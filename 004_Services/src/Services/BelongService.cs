@@ -1,0 +1,68 @@
+using Services.Interfaces;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Models.ViewModels;
+using Models.ParamsModels;
+using Models.BaseModels;
+
+namespace Services.Services
+{
+    public class BelongService : IBelong
+    {
+        public PhoneAreaViewModel SearchBelongByNumber(string num)
+        {
+            var url = ApiConfig.PhoneAreaByNumber;
+            var viewurl = ApiConfig.BelongBaseUrl + url;
+
+            var par = new PhoneAreaParamsModel
+            {
+                Number = num
+            };
+
+            var ret = RequestHelper.PostRequest<ApiReturnModel<PhoneAreaViewModel>>(viewurl, par);
+
+            if (ret.code != 0)
+                throw new CustomerException(ret.msg);
+
+            return ret.data;
+        }
+
+        public  List<PhoneAreaViewModel> SearchBelongByNumbers(List<string> nums)
+        {
+            var url = ApiConfig.PhoneAreasByNumbers;
+            var viewurl = ApiConfig.BelongBaseUrl + url;
+
+            var par = new PhoneAreaParamsModel
+            {
+                NumberList = nums
+            };
+
+            var ret = RequestHelper.PostRequest<ApiReturnModel<List<PhoneAreaViewModel>>>(viewurl, par);
+
+            if (ret.code != 0)
+                throw new CustomerException(ret.msg);
+
+            return ret.data;
+        }
+
+        public  List<PhoneAreaViewModel> GetNumberSegments(string province, string city, string isp)
+        {
+            var url = ApiConfig.GetNumberSegments;
+            var viewurl = ApiConfig.BelongBaseUrl + url;
+
+            var par = new PhoneAreaParamsModel
+            {
+                Province = province,
+                City = city,
+                Isp = isp
+            };
+
+            var ret = RequestHelper.PostRequest<ApiReturnModel<List<PhoneAreaViewModel>>>(viewurl, par);
+
+            if (ret.code != 0)
+                throw new CustomerException(ret.msg);
+
+            return ret.data;
+        }
+    }
+}
