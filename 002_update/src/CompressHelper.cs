@@ -15,9 +15,9 @@ namespace update
         {
             FileStream fs = new FileStream(zipfilepath, FileMode.Open, FileAccess.Read);
             ZipInputStream s = new ZipInputStream(fs);
-            // Root is normalized to exactly one trailing backslash, so the prefix test below
-            // cannot match a sibling folder whose name merely starts with the same text.
-            string root = Path.GetFullPath(unzippath).TrimEnd('\\') + "\\";
+            // Root is normalized to exactly one trailing directory separator, so the prefix test
+            // below cannot match a sibling folder whose name merely starts with the same text.
+            string root = Path.GetFullPath(unzippath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             ZipEntry theEntry;
             while ((theEntry = s.GetNextEntry()) != null)
             {
@@ -26,7 +26,7 @@ namespace update
                 string fullPath = Path.GetFullPath(Path.Combine(unzippath, theEntry.Name));
                 // Entries whose resolved path leaves the target folder are skipped; an entry
                 // resolving to the folder itself is still allowed.
-                if (!fullPath.TrimEnd('\\').Equals(root.TrimEnd('\\'), StringComparison.OrdinalIgnoreCase)
+                if (!fullPath.TrimEnd(Path.DirectorySeparatorChar).Equals(root.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase)
                     && !fullPath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
                 {
                     continue;

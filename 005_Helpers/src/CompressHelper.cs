@@ -35,6 +35,7 @@ namespace Helpers
                     string writefilepath = GetEntryPath(unzippath, theEntry.Name);
                     if (writefilepath == null)
                         continue;
+                    Directory.CreateDirectory(Path.GetDirectoryName(writefilepath));
                     FileStream streamWriter = File.Create(writefilepath);
 
                     int size = 2048;

@@ -14,7 +14,7 @@ namespace Services.Services
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("type", "validcode");
             dic.Add("email", email);
-            BaseApiReturnModel rmodel = Helpers.RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
+            BaseApiReturnModel rmodel = RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
             if (rmodel.code != 0)
                 throw new CustomerException(rmodel.msg);
         }
@@ -24,7 +24,7 @@ namespace Services.Services
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("type", "QueryUnique");
             dic.Add("username", username);
-            BaseApiReturnModel rmodel = Helpers.RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
+            BaseApiReturnModel rmodel = RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
            
             return rmodel.code == 0 ? true : false ;
 
@@ -38,7 +38,7 @@ namespace Services.Services
             dic.Add("phone", phone);
             dic.Add("password", pwd);
             dic.Add("code", code);
-            BaseApiReturnModel rmodel = Helpers.RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
+            BaseApiReturnModel rmodel = RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
             if (rmodel.code != 0)
                 throw new CustomerException(rmodel.msg);
         }
@@ -49,7 +49,7 @@ namespace Services.Services
             dic.Add("type", "login");
             dic.Add("username", username);
             dic.Add("password", pwd);
-            ApiReturnModel<UserViewModel> rmodel = Helpers.RequestHelper.PostRequestParamsDic<ApiReturnModel<UserViewModel>>(apiurl, dic);
+            ApiReturnModel<UserViewModel> rmodel = RequestHelper.PostRequestParamsDic<ApiReturnModel<UserViewModel>>(apiurl, dic);
             if (rmodel.code != 0)
                 throw new CustomerException(rmodel.msg);
             return rmodel.data;
@@ -63,7 +63,7 @@ namespace Services.Services
             dic.Add("email", email);
             dic.Add("password", pwd);
             dic.Add("code", code);
-            BaseApiReturnModel rmodel = Helpers.RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
+            BaseApiReturnModel rmodel = RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
             if (rmodel.code != 0)
                 throw new CustomerException(rmodel.msg);
         }
@@ -73,8 +73,9 @@ namespace Services.Services
             string apiurl = "http://api.contacts.example/member/index.php/Client";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("type", "card");
+            dic.Add("id", id.ToString());
             dic.Add("cardpwd", cardpwd);
-            BaseApiReturnModel rmodel = Helpers.RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
+            BaseApiReturnModel rmodel = RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
             if (rmodel.code != 0)
                 throw new CustomerException(rmodel.msg);
         }
@@ -92,7 +93,7 @@ namespace Services.Services
             }).ToList();
             dic.Add("list", Newtonsoft.Json.JsonConvert.SerializeObject(templist));
             dic.Add("type", "PhoneInsert");
-            ApiReturnModel<string> rmodel = Helpers.RequestHelper.PostRequestParamsDic<ApiReturnModel<string>>(apiurl, dic);
+            ApiReturnModel<string> rmodel = RequestHelper.PostRequestParamsDic<ApiReturnModel<string>>(apiurl, dic);
             if (rmodel.code != 0)
                 throw new CustomerException(rmodel.msg);
             return rmodel.data;
