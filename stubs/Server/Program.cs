@@ -2,6 +2,7 @@
 // file store). It is not any of them: one small program on this machine, reached as an HTTP proxy
 // (http_proxy=http://127.0.0.1:PORT), that routes by the request's path. The user centre is a plain
 // sign-in stand-in: it holds no VIP card unless a test's own call adds one to Cards.
+using Models.ViewModels;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -31,7 +32,7 @@ namespace Server
         /// <summary>Bytes each user may store.</summary>
         public const long Quota = 100L * 1024 * 1024;
 
-        static readonly List<User> Users = new List<User>();
+        static readonly List<UserViewModel> Users = new List<UserViewModel>();
         static readonly Dictionary<int, JArray> Contacts = new Dictionary<int, JArray>();
         static readonly object Gate = new object();
         static readonly Random Rnd = new Random();
@@ -51,8 +52,8 @@ namespace Server
         public static HttpListener Start(int port, string folder)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            _places = JArray.Parse(File.ReadAllText(Path.Combine(dir, "map.json")));
-            _segments = File.ReadAllLines(Path.Combine(dir, "segments.txt")).Where(l => l.Trim() != "")
+            _places = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(dir, "map.json")))["places"];
+            _segments = File.ReadAllLines(Path.Combine(dir, "segments.txt")).Where(l => l.Trim() != "" && !l.StartsWith("#"))
                 .Select(l => l.Split(' ')).ToDictionary(p => p[0]);
             _folder = Path.GetFullPath(folder);
             Directory.CreateDirectory(_folder);
@@ -134,22 +135,6 @@ namespace Server
             reply["token"] = string.IsNullOrEmpty(token) ? Guid.NewGuid().ToString("N") : token;
         }
 
-        class User
-        {
-            public int id { get; set; }
-            public string username { get; set; }
-            public string password { get; set; }
-            public string phone { get; set; }
-            public DateTime create_time { get; set; }
-            public int status { get; set; }
-            public int vip { get; set; }
-            public DateTime? vip_add_time { get; set; }
-            public DateTime? vip_end_time { get; set; }
-            public string email { get; set; }
-            public string token { get; set; }
-            public string brand { get; set; }
-        }
-
         static JObject UserCentre(NameValueCollection f)
         {
             string email = f["email"];
@@ -165,7 +150,7 @@ namespace Server
                 case "register":
                     if (!CheckCode(email, f["code"])) return Reply(1, "验证码不正确");
                     if (Users.Any(u => u.email == email)) return Reply(1, "该邮箱已注册");
-                    Users.Add(new User { id = Users.Count + 1, username = email, email = email, phone = f["phone"], password = f["password"], create_time = DateTime.Now, status = 1 });
+                    Users.Add(new UserViewModel { id = Users.Count + 1, username = email, email = email, phone = f["phone"], password = f["password"], create_time = DateTime.Now, status = 1 });
                     return Reply(0, "注册成功");
                 case "login":
                     var user = Users.FirstOrDefault(u => (u.email == f["username"] || u.phone == f["username"]) && u.password == f["password"]);
