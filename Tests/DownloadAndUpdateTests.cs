@@ -15,24 +15,19 @@ namespace Tests
     [Collection("stand-in")]
     public class DownloadTests
     {
-        static string NewFolder()
-        {
-            return Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"));
-        }
-
         [Fact]
         public async Task DownloadHelper_WritesEachRangeAtItsOffset()
         {
             byte[] content = new byte[2500000];
             new Random(5).NextBytes(content);
-            string source = NewFolder() + ".bin";
+            string source = HelpersTests.NewFolder() + ".bin";
             File.WriteAllBytes(source, content);
             string url = await new FileUploadService().SaveFileAsync(source, 1);
 
             var counts = new List<long>();
             int completes = 0;
             var done = new TaskCompletionSource<DownloadCompleteEventArgs>();
-            using (var helper = new DownloadHelper(url, NewFolder()))
+            using (var helper = new DownloadHelper(url, HelpersTests.NewFolder()))
             {
                 Assert.Equal(content.Length, helper.FileSize);
                 helper.DownloadedBytes += (s, e) => counts.Add(e.DownloadedCount);
@@ -51,8 +46,8 @@ namespace Tests
         [Fact]
         public void DownloadHelper_EmptyUrlOrOneWithoutASlashIsRefused()
         {
-            Assert.Throws<ArgumentException>(() => new DownloadHelper("", NewFolder()));
-            Assert.Throws<ArgumentException>(() => new DownloadHelper("setup.zip", NewFolder()));
+            Assert.Throws<ArgumentException>(() => new DownloadHelper("", HelpersTests.NewFolder()));
+            Assert.Throws<ArgumentException>(() => new DownloadHelper("setup.zip", HelpersTests.NewFolder()));
         }
     }
 

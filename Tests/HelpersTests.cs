@@ -17,7 +17,7 @@ namespace Tests
 {
     public class HelpersTests
     {
-        static string NewFolder()
+        internal static string NewFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "helpers-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);

@@ -132,7 +132,12 @@ namespace Server
             int.TryParse(userid, out id);
             reply["userid"] = id;
             reply["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            reply["token"] = string.IsNullOrEmpty(token) ? Guid.NewGuid().ToString("N") : token;
+            reply["token"] = TokenFor(token);
+        }
+
+        static string TokenFor(string token)
+        {
+            return string.IsNullOrEmpty(token) ? Guid.NewGuid().ToString("N") : token;
         }
 
         static JObject UserCentre(NameValueCollection f)
@@ -357,11 +362,10 @@ namespace Server
                 default:
                     throw new InvalidOperationException(op.Name.LocalName);
             }
-            string token = field("token") == "" ? Guid.NewGuid().ToString("N") : field("token");
             var result = new XElement(t + (op.Name.LocalName + "Result"),
                 new XElement(t + "userid", userid == "" ? "0" : userid),
                 new XElement(t + "time", DateTimeOffset.UtcNow.ToUnixTimeSeconds()),
-                new XElement(t + "token", token),
+                new XElement(t + "token", TokenFor(field("token"))),
                 new XElement(t + "code", code),
                 new XElement(t + "msg", msg),
                 tag == null ? null : new XElement(t + "Tag", new XAttribute(xsi + "type", "xsd:string"), tag),
