@@ -4,7 +4,6 @@ using log4net.Config;
 using Services.Services;
 using System;
 using System.IO;
-using System.Text;
 using System.Threading;
 
 namespace Example
@@ -27,7 +26,7 @@ namespace Example
             string text = args.Length > 1 ? args[1] : "二维码示例 " + DateTime.Now.ToString("s");
             string uri = qr.GenerateQrCodeForString(text);
             byte[] png = Utils.GetBytesFromBase64(uri);
-            Log4NetHelper.Info("二维码 PNG " + png.Length + " 字节，读回: " + qr.AnalyseQrImage(Encoding.ASCII.GetBytes(uri)));
+            Log4NetHelper.Info("二维码 PNG " + png.Length + " 字节，读回: " + qr.AnalyseQrImage(png));
 
             string file = Path.Combine(Path.GetTempPath(), "example-qrcode.png");
             Utils.WriteToFile(file, png);

@@ -1,5 +1,6 @@
 using Download;
 using Download.Models;
+using Services;
 using Services.Services;
 using System;
 using System.Collections.Generic;
@@ -7,6 +8,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -40,6 +42,41 @@ namespace Tests
                 Assert.Equal(new long[] { 1048576, 2097152, 2500000 }, counts);
                 Assert.Equal(1, completes);
                 Assert.Equal(content, File.ReadAllBytes(helper.DownloadedFileName));
+            }
+        }
+
+        /// <summary>A UI thread that is blocked: what is posted to it never runs.</summary>
+        class BlockedUiContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+            }
+        }
+
+        [Fact]
+        public async Task DownloadHelper_EmptyFileCompletes_AndAUiThreadCanMakeAHelper()
+        {
+            string name = await new FileUploadService().SaveFileBytesAsync(".txt", "", new byte[0], 1);
+            string url = ApiConfig.FileUploadBaseUrl + name.Replace("\\", "/");
+
+            var made = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new BlockedUiContext());
+                new DownloadHelper(url, HelpersTests.NewFolder()).Dispose();
+            }) { IsBackground = true };
+            made.Start();
+            Assert.True(made.Join(30000));
+
+            var done = new TaskCompletionSource<DownloadCompleteEventArgs>();
+            using (var helper = new DownloadHelper(url, HelpersTests.NewFolder()))
+            {
+                helper.DownloadComplete += (s, e) => done.TrySetResult(e);
+                helper.DownloadAsync();
+
+                Assert.Same(done.Task, await Task.WhenAny(done.Task, Task.Delay(30000)));
+                Assert.Equal(0, (await done.Task).Total);
+                Assert.True(helper.IsComplete);
+                Assert.Equal(0, new FileInfo(helper.DownloadedFileName).Length);
             }
         }
 

@@ -5,11 +5,15 @@ using log4net.Appender;
 using log4net.Config;
 using Models.BaseModels;
 using Models.Models;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using Xunit;
 
@@ -74,6 +78,54 @@ namespace Tests
             Assert.Equal("z", back.Tables[1].Rows[1]["Column1"]);
         }
 
+        [Theory]
+        [InlineData(".xls")]
+        [InlineData(".xlsx")]
+        public void Excel_EmptyRowsMissingCellsNumericHeaderAndFormulas(string ext)
+        {
+            string file = Path.Combine(NewFolder(), "gaps" + ext);
+            IWorkbook wb = ext == ".xls" ? (IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
+            ISheet sheet = wb.CreateSheet("S");
+            IRow header = sheet.CreateRow(0);
+            header.CreateCell(0).SetCellValue("Name");
+            header.CreateCell(1).SetCellValue(2024);
+            header.CreateCell(2).SetCellValue("Note");
+            IRow a = sheet.CreateRow(1);
+            a.CreateCell(0).SetCellValue("a");
+            a.CreateCell(2).SetCellFormula("A2&\"x\"");
+            sheet.CreateRow(3).CreateCell(1).SetCellFormula("1+2");
+            using (var fs = File.Create(file))
+                wb.Write(fs);
+
+            ExcelHelper.AppendToExcel(file, Table("t", "new"));
+
+            DataTable read = ExcelHelper.ReadExcel(file, true).Tables[0];
+            Assert.Equal(new[] { "Name", "2024", "Note" }, read.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new[] { "a||ax", "|3|", "new|13800003|" }, read.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+        }
+
+        [Fact]
+        public void AppendToExcel_ToALargerFileLeavesNoStaleBytes()
+        {
+            string folder = NewFolder();
+            string packed = Path.Combine(folder, "packed.xlsx"), file = Path.Combine(folder, "stored.xlsx");
+            ExcelHelper.DataTableToExcel(packed, Table("t", "a", "b"));
+            // The same workbook stored without compression, as some programs save it.
+            using (var zin = new ZipFile(packed))
+            using (var zout = new ZipOutputStream(File.Create(file)))
+                foreach (ZipEntry e in zin)
+                {
+                    zout.PutNextEntry(new ZipEntry(e.Name) { CompressionMethod = CompressionMethod.Stored, Size = e.Size, Crc = e.Crc });
+                    zin.GetInputStream(e).CopyTo(zout);
+                }
+
+            ExcelHelper.AppendToExcel(file, Table("t", "c"));
+
+            using (var zip = new ZipFile(file))
+                Assert.True(zip.TestArchive(true));
+            Assert.Equal(3, ExcelHelper.ReadExcel(file).Tables[0].Rows.Count);
+        }
+
         [Fact]
         public void Excel_OtherExtensionIsRefused()
         {
@@ -117,7 +169,7 @@ namespace Tests
             string folder = NewFolder();
             string text = Path.Combine(folder, "a", "lines.txt");
             FileHelper.WriteToFile(text, "第一行\r\n second\r\n\r\nafter blank");
-            Assert.Equal(new List<string> { "第一行", " second" }, FileHelper.ReadFileContent(text));
+            Assert.Equal(new List<string> { "第一行", " second", "", "after blank" }, FileHelper.ReadFileContent(text));
 
             string bin = Path.Combine(folder, "data.bin");
             Utils.WriteToFile(bin, new byte[] { 1, 2, 3 });
@@ -140,7 +192,9 @@ namespace Tests
 
             var saved = SerializeHelper.BinaryDeserialize<List<UserModel>>(file);
             Assert.Equal(new[] { "first@example.com", "second@example.com" }, saved.Select(u => u.UserName));
-            Assert.Equal(new[] { "3", "2" }, saved.Select(u => u.Password));
+            Assert.DoesNotContain("3", saved.Select(u => u.Password));
+            Assert.Equal(new[] { "3", "2" }, saved.Select(u => Encoding.UTF8.GetString(
+                ProtectedData.Unprotect(Convert.FromBase64String(u.Password), null, DataProtectionScope.CurrentUser))));
             Assert.Equal(new[] { 0, 1 }, saved.Select(u => u.Id));
         }
 

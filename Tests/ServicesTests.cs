@@ -163,7 +163,7 @@ namespace Tests
 
         string Read(string dataUri)
         {
-            return _qr.AnalyseQrImage(Encoding.ASCII.GetBytes(dataUri));
+            return _qr.AnalyseQrImage(Utils.GetBytesFromBase64(dataUri));
         }
 
         [Fact]

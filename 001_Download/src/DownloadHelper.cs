@@ -83,18 +83,18 @@ namespace Download
         public async void DownloadAsync()
         {
             // Rounds up, so a 2.5 MB file takes 3 ranges, the last running from 2097152 to
-            // 3145727.
+            // 3145727; an empty file takes one pass that fetches nothing, so that it completes.
             long times = FileSize / _lengthPerDownload;
-            if (FileSize % _lengthPerDownload > 0)
+            if (FileSize % _lengthPerDownload > 0 || FileSize == 0)
                 times++;
             _isDownloading = true;
             for (int i = 0; i < times; i++)
             {
-                // int arithmetic overflows once i reaches 2048, which is a 2 GB offset.
-                int start = i * _lengthPerDownload;
-                int end = (i + 1) * _lengthPerDownload - 1;
+                // long arithmetic, so offsets past 2 GB do not overflow.
+                long start = (long)i * _lengthPerDownload;
+                long end = (i + 1L) * _lengthPerDownload - 1;
                 // Ranges are awaited one at a time, so writes never overlap on the shared stream.
-                var t = Download(start, end);
+                var t = FileSize == 0 ? Task.FromResult<DownloadedModel>(null) : Download(start, end);
                 await t;
                 if (t.IsCompleted)
                 {
@@ -113,7 +113,7 @@ namespace Download
                             });
                         }
                         _isDownloading = false;
-                        _isComplete = true;
+                        IsComplete = true;
                     }
                 }
             }
@@ -168,7 +168,9 @@ namespace Download
                 size = _downloader.GetFileSize();
                 return size;
             });
-            await t;
+            // The Url setter blocks on this task, so the continuation must not wait for the
+            // caller's (possibly UI) thread.
+            await t.ConfigureAwait(false);
             if (t.IsCompleted)
             {
                 return t.Result;
@@ -176,7 +178,7 @@ namespace Download
             return 0;
         }
 
-        private async Task<DownloadedModel> Download(int start,int end)
+        private async Task<DownloadedModel> Download(long start,long end)
         {
             var t = Task.Factory.StartNew(() =>
             {

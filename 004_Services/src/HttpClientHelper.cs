@@ -22,9 +22,11 @@ namespace Services
             if (client == null)
             {
                 //只构造一次
-                client = new HttpClient();
-                client.DefaultRequestHeaders.Connection.Add("keep-alive");
-                client.Timeout = new TimeSpan(0, 0, t);
+                // 设置好之后再发布，其他线程拿到的总是已配置的客户端
+                var newClient = new HttpClient();
+                newClient.DefaultRequestHeaders.Connection.Add("keep-alive");
+                newClient.Timeout = new TimeSpan(0, 0, t);
+                client = newClient;
             }
             return client;
         }

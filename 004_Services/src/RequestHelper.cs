@@ -25,7 +25,10 @@ namespace Services
             var res = client.PostAsync(url, cont).Result;
 
             if (!res.IsSuccessStatusCode)
+            {
+                res.Dispose();
                 throw new CustomerException("请求远程服务失败，请稍后重试");
+            }
 
             var con = res.Content.ReadAsStringAsync().Result;
 
@@ -45,7 +48,10 @@ namespace Services
             var resp = client.PostAsJsonAsync(url, obj).Result;
 
             if (!resp.IsSuccessStatusCode)
+            {
+                resp.Dispose();
                 throw new CustomerException("请求远程服务失败，请稍后重试");
+            }
 
             var str = resp.Content.ReadAsStringAsync().Result;
 

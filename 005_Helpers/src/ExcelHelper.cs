@@ -96,9 +96,12 @@ namespace Helpers
             if (hasHeaderRow)
                 i = 1;
 
-            while (i < sheet.PhysicalNumberOfRows)
+            // 读到最后一行为止，中间的空行没有 IRow，跳过
+            while (i <= sheet.LastRowNum)
             {
                 IRow epRow = sheet.GetRow(i++);
+                if (epRow == null)
+                    continue;
                 DataRow dr = dt.NewRow();
 
                 FillDataRow(epRow, dr);
@@ -110,11 +113,11 @@ namespace Helpers
 
         private static void CreateDataTableColumns(DataTable dt, IRow row, bool hasHeader)
         {
-            for (int i = 0; i < row.PhysicalNumberOfCells; ++i)
+            for (int i = 0; i < row.LastCellNum; ++i)
             {
                 string columnName = string.Format("Column{0}", i + 1);
                 if (hasHeader)
-                    columnName = row.Cells[i].StringCellValue.Trim();
+                    columnName = GetCellValue(row.GetCell(i)).Trim();
 
                 dt.Columns.Add(new DataColumn(columnName));
             }
@@ -125,12 +128,12 @@ namespace Helpers
             int i = 0;
 
             int k = dr.Table.Columns.Count;
-            if (k > row.PhysicalNumberOfCells)
-                k = row.PhysicalNumberOfCells;
+            if (k > row.LastCellNum)
+                k = row.LastCellNum;
 
             while (i < k)
             {
-                string val = GetCellValue(row.Cells[i]);
+                string val = GetCellValue(row.GetCell(i));
                 dr[i++] = val;
             }
         }
@@ -159,12 +162,15 @@ namespace Helpers
                 case CellType.Formula:
                     try
                     {
-                        HSSFFormulaEvaluator e = new HSSFFormulaEvaluator(cell.Sheet.Workbook);
+                        IFormulaEvaluator e = cell.Sheet.Workbook.GetCreationHelper().CreateFormulaEvaluator();
                         e.EvaluateInCell(cell);
                         return cell.ToString();
                     }
                     catch
                     {
+                        // 无法计算时读取缓存的结果，文本结果不能按数值读取
+                        if (cell.CachedFormulaResultType == CellType.String)
+                            return cell.StringCellValue;
                         return cell.NumericCellValue.ToString();
                     }
                 case CellType.Error:
@@ -289,7 +295,7 @@ namespace Helpers
                 DataTableToSheet(sheet, dt);
 
                 // 再写文件
-                FileStream fs2 = new FileStream(filename, FileMode.Open, FileAccess.Write, FileShare.ReadWrite);
+                FileStream fs2 = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
                 fs2.Flush();
 
                 workbook.Write(fs2);
@@ -332,7 +338,8 @@ namespace Helpers
         /// </summary>
         public static void DataTableToSheet(ISheet sheet, DataTable dt, bool addHeader = false)
         {
-            int n = sheet.PhysicalNumberOfRows;
+            // 追加在最后一行之后，中间有空行时也不会覆盖已有的行
+            int n = sheet.PhysicalNumberOfRows == 0 ? 0 : sheet.LastRowNum + 1;
             if (addHeader)
             {
                 IRow header_row = sheet.CreateRow(n++);

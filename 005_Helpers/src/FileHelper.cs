@@ -24,7 +24,7 @@ namespace Helpers
 
         public static void CreateFile(string filePath)
         {
-            CreateFolder(Path.GetDirectoryName(filePath));
+            CreateFolder(Path.GetDirectoryName(Path.GetFullPath(filePath)));
 
             if (File.Exists(filePath))
                 return;
@@ -70,7 +70,7 @@ namespace Helpers
         public static void BuilderZipFile(string destFilePath, string content)
         {
             byte[] b = Encoding.Default.GetBytes(content);
-            string folder = Path.GetDirectoryName(destFilePath);
+            string folder = Path.GetDirectoryName(Path.GetFullPath(destFilePath));
 
             if (!FolderExists(folder))
                 CreateFolder(folder);
@@ -138,7 +138,7 @@ namespace Helpers
 
                 List<string> ls = new List<string>();
                 string s = sr.ReadLine();
-                while (!string.IsNullOrEmpty(s))
+                while (s != null)
                 {
                     ls.Add(s);
                     s = sr.ReadLine();

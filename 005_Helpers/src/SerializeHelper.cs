@@ -8,22 +8,26 @@ namespace Helpers
         public static void BinarySerialize(string filename, object obj)
         {
 
-            FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-            DataContractSerializer formatter = new DataContractSerializer(obj.GetType());
-            formatter.WriteObject(fs, obj);
-            fs.Close();
+            using (FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+            {
+                DataContractSerializer formatter = new DataContractSerializer(obj.GetType());
+                formatter.WriteObject(fs, obj);
+                fs.Close();
+            }
         }
 
         public static T BinaryDeserialize<T>(string filename)
         {
-            FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            DataContractSerializer formatter = new DataContractSerializer(typeof(T));
+            using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                DataContractSerializer formatter = new DataContractSerializer(typeof(T));
 
-            T obj = (T)formatter.ReadObject(fs);
+                T obj = (T)formatter.ReadObject(fs);
 
-            fs.Close();
+                fs.Close();
 
-            return obj;
+                return obj;
+            }
         }
     }
 }

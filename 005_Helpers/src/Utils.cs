@@ -6,6 +6,8 @@ namespace Helpers
     using System.IO;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Security.Cryptography;
+    using System.Text;
     using System.Text.RegularExpressions;
 
     public class Utils
@@ -70,6 +72,8 @@ namespace Helpers
             try
             {
                 string filename = Path.Combine(GetCurrentDirectory(), "userlogin.dat");
+                // 密码只以当前用户的 DPAPI 密文保存，用 ProtectedData.Unprotect 读回
+                password = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser));
                 List<UserModel> ls = new List<UserModel>();
                 if (File.Exists(filename))
                     ls = SerializeHelper.BinaryDeserialize<List<UserModel>>(filename);

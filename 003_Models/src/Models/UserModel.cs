@@ -14,7 +14,7 @@ namespace Models.Models
         /// </summary>
         public string UserName { get; set; }
         /// <summary>
-        /// 密码
+        /// 密码，当前用户的 DPAPI 密文（Base64）
         /// </summary>
         public string Password { get; set; }
     }

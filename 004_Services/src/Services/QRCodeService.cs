@@ -2,6 +2,7 @@ using Helpers;
 using Models.BaseModels;
 using Models.ViewModels;
 using Services.Interfaces;
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -22,7 +23,7 @@ namespace Services.Services
         public string AnalyseQrImage(byte[] fileBytes)
         {
             string apiurl = "http://jf.contacts.example/code/qrreader/qrReader.php";
-            string image = Encoding.ASCII.GetString(fileBytes);
+            string image = "data:image/png;base64," + Convert.ToBase64String(fileBytes);
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("image", image);
             ApiReturnModel<string> rmodel = RequestHelper.PostRequestParamsDic<ApiReturnModel<string>>(apiurl, dic);
