@@ -4,7 +4,6 @@ using Models.ViewModels;
 using Services.Interfaces;
 using System;
 using System.Collections.Generic;
-using System.Text;
 
 namespace Services.Services
 {
