@@ -34,10 +34,9 @@ namespace Download
                 // folder.
                 GetFileName(value);
                 GetFileStream(SavePath);
-                Task<long> t = GetFileSize();
                 // Result blocks the caller until the HEAD request finishes, so setting Url waits
                 // on the network.
-                _filesize = t.Result;
+                _filesize = GetFileSize().Result;
             }
         }
         public string FileName { get { return _filename; } }
@@ -151,23 +150,17 @@ namespace Download
         {
             if (string.IsNullOrEmpty(url))
                 throw new ArgumentException("没有指定Url");
-            var result = url.LastIndexOf("/");
+            var lastSlash = url.LastIndexOf("/");
             // A slash at index 0, or no slash at all, is rejected; the name is everything after
             // the last slash and may be empty.
-            if (result <= 0)
+            if (lastSlash <= 0)
                 throw new ArgumentException("Url格式不正确");
-            var fileName = url.Substring(result + 1);
-            _filename = fileName;
+            _filename = url.Substring(lastSlash + 1);
         }
 
         private async Task<long> GetFileSize()
         {
-            var t = Task.Factory.StartNew(() =>
-            {
-                long size = 0;
-                size = _downloader.GetFileSize();
-                return size;
-            });
+            var t = Task.Factory.StartNew(() => _downloader.GetFileSize());
             // The Url setter blocks on this task, so the continuation must not wait for the
             // caller's (possibly UI) thread.
             await t.ConfigureAwait(false);

@@ -53,30 +53,26 @@ namespace Download
                 throw new ArgumentException("没有指定Url");
 
             bytes = new List<byte>();
-            var fileStart = start;
-            var fileEnd = end;
-            var contentLen = 0;
             var req = (HttpWebRequest)WebRequest.Create(url);
             req.KeepAlive = false;
             req.Method = "GET";
-            req.AddRange(fileStart, fileEnd);
+            req.AddRange(start, end);
             var resp = (HttpWebResponse)req.GetResponse();
             Stream stream = resp.GetResponseStream();
-            var totalFileSize = resp.ContentLength;
             int bufferSize = 1000;
-            var result = new byte[bufferSize];
+            var buffer = new byte[bufferSize];
             int totalCount = 0;
-            contentLen = stream.Read(result, 0, result.Length);
+            var contentLen = stream.Read(buffer, 0, buffer.Length);
             while (contentLen > 0)
             {
                 totalCount += contentLen;
                 // A short read fills only part of the buffer, so only the first contentLen bytes
                 // are copied.
                 if (contentLen < bufferSize)
-                    bytes.AddRange(result.Take(contentLen));
+                    bytes.AddRange(buffer.Take(contentLen));
                 else
-                    bytes.AddRange(result);
-                contentLen = stream.Read(result, 0, result.Length);
+                    bytes.AddRange(buffer);
+                contentLen = stream.Read(buffer, 0, buffer.Length);
             }
             resp.Close();
             return totalCount;
