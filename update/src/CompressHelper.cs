@@ -22,7 +22,7 @@ namespace update
             while ((theEntry = s.GetNextEntry()) != null)
             {
                 //解压文件到指定的目录  
-                string FileName = Path.GetFileName(theEntry.Name);
+                string fileName = Path.GetFileName(theEntry.Name);
                 string fullPath = Path.GetFullPath(Path.Combine(unzippath, theEntry.Name));
                 // Entries whose resolved path leaves the target folder are skipped; an entry
                 // resolving to the folder itself is still allowed.
@@ -31,12 +31,12 @@ namespace update
                 {
                     continue;
                 }
-                if (theEntry.IsDirectory == true)
+                if (theEntry.IsDirectory)
                 {
                     string path = Path.Combine(unzippath, theEntry.Name);
                     Directory.CreateDirectory(path);
                 }
-                else if (FileName != String.Empty)
+                else if (fileName != String.Empty)
                 {
                     // Entries with no compressed bytes are skipped, so no file is created for
                     // them.
@@ -52,7 +52,7 @@ namespace update
                     FileStream streamWriter = File.Create(path);
 
                     int size = 2048;
-                    byte[] data = new byte[2048];
+                    byte[] data = new byte[size];
                     while (true)
                     {
                         // Read returns 0 at the end of the current entry, which ends this file's

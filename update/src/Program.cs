@@ -20,11 +20,11 @@ namespace update
             else
             {
                 string file = args[0];
-                string read = Utils.GetCurrentDirectory();
+                string folder = Utils.GetCurrentDirectory();
 
                 // The package name is looked up only inside the "download" subfolder next to this
                 // program.
-                file = Path.Combine(read, "download", file);
+                file = Path.Combine(folder, "download", file);
 
                 if(!File.Exists(file))
                 {
@@ -36,9 +36,9 @@ namespace update
                 }
                 else
                 {
-                    string filter = "\\update";
-                    read = read.Substring(0, read.Length - filter.Length);
-                    CompressHelper.UnZip(file, read);
+                    string updateFolder = "\\update";
+                    folder = folder.Substring(0, folder.Length - updateFolder.Length);
+                    CompressHelper.UnZip(file, folder);
                     Console.WriteLine("升级完成！");
                 }
             }
