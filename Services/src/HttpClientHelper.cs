@@ -14,10 +14,10 @@ namespace Services
         /// <returns></returns>
         public static HttpClient GetClient(int second = -1)
         {
-            int t = second;
+            int timeout = second;
             if (second == -1)
             {
-                t = 30;
+                timeout = 30;
             }
             if (client == null)
             {
@@ -25,7 +25,7 @@ namespace Services
                 // 设置好之后再发布，其他线程拿到的总是已配置的客户端
                 var newClient = new HttpClient();
                 newClient.DefaultRequestHeaders.Connection.Add("keep-alive");
-                newClient.Timeout = new TimeSpan(0, 0, t);
+                newClient.Timeout = new TimeSpan(0, 0, timeout);
                 client = newClient;
             }
             return client;

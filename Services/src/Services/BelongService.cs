@@ -11,15 +11,14 @@ namespace Services.Services
     {
         public PhoneAreaViewModel SearchBelongByNumber(string num)
         {
-            var url = ApiConfig.PhoneAreaByNumber;
-            var viewurl = ApiConfig.BelongBaseUrl + url;
+            var url = ApiConfig.BelongBaseUrl + ApiConfig.PhoneAreaByNumber;
 
             var par = new PhoneAreaParamsModel
             {
                 Number = num
             };
 
-            var ret = RequestHelper.PostRequest<ApiReturnModel<PhoneAreaViewModel>>(viewurl, par);
+            var ret = RequestHelper.PostRequest<ApiReturnModel<PhoneAreaViewModel>>(url, par);
 
             if (ret.code != 0)
                 throw new CustomerException(ret.msg);
@@ -29,15 +28,14 @@ namespace Services.Services
 
         public  List<PhoneAreaViewModel> SearchBelongByNumbers(List<string> nums)
         {
-            var url = ApiConfig.PhoneAreasByNumbers;
-            var viewurl = ApiConfig.BelongBaseUrl + url;
+            var url = ApiConfig.BelongBaseUrl + ApiConfig.PhoneAreasByNumbers;
 
             var par = new PhoneAreaParamsModel
             {
                 NumberList = nums
             };
 
-            var ret = RequestHelper.PostRequest<ApiReturnModel<List<PhoneAreaViewModel>>>(viewurl, par);
+            var ret = RequestHelper.PostRequest<ApiReturnModel<List<PhoneAreaViewModel>>>(url, par);
 
             if (ret.code != 0)
                 throw new CustomerException(ret.msg);
@@ -47,8 +45,7 @@ namespace Services.Services
 
         public  List<PhoneAreaViewModel> GetNumberSegments(string province, string city, string isp)
         {
-            var url = ApiConfig.GetNumberSegments;
-            var viewurl = ApiConfig.BelongBaseUrl + url;
+            var url = ApiConfig.BelongBaseUrl + ApiConfig.GetNumberSegments;
 
             var par = new PhoneAreaParamsModel
             {
@@ -57,7 +54,7 @@ namespace Services.Services
                 Isp = isp
             };
 
-            var ret = RequestHelper.PostRequest<ApiReturnModel<List<PhoneAreaViewModel>>>(viewurl, par);
+            var ret = RequestHelper.PostRequest<ApiReturnModel<List<PhoneAreaViewModel>>>(url, par);
 
             if (ret.code != 0)
                 throw new CustomerException(ret.msg);

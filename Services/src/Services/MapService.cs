@@ -10,13 +10,13 @@ namespace Services.Services
     {
         public List<MapDataViewModel> MapData(ref long total,string type, string city, string key, int page = 1, int pagesize = 50)
         {
-            Dictionary<string, string> rio = new Dictionary<string, string>();
-            rio.Add("city", city);
-            rio.Add("keywords", key);
-            rio.Add("type", type);
-            rio.Add("list", pagesize.ToString());
-            rio.Add("p", page.ToString());
-            return GetMapData(ref total,rio);
+            Dictionary<string, string> dic = new Dictionary<string, string>();
+            dic.Add("city", city);
+            dic.Add("keywords", key);
+            dic.Add("type", type);
+            dic.Add("list", pagesize.ToString());
+            dic.Add("p", page.ToString());
+            return GetMapData(ref total,dic);
         }
 
         private  List<MapDataViewModel> GetMapData(ref long total, Dictionary<string, string> dic)

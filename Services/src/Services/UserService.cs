@@ -26,7 +26,7 @@ namespace Services.Services
             dic.Add("username", username);
             BaseApiReturnModel rmodel = RequestHelper.PostRequestParamsDic<BaseApiReturnModel>(apiurl, dic);
            
-            return rmodel.code == 0 ? true : false ;
+            return rmodel.code == 0;
 
         }
         public void RegistUser(string email, string phone, string pwd, string code)
