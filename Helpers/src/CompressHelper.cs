@@ -20,7 +20,7 @@ namespace Helpers
 
             while ((theEntry = s.GetNextEntry()) != null)
             {
-                string directoryName = Path.GetFileName(theEntry.Name);
+                string fileName = Path.GetFileName(theEntry.Name);
                 if (theEntry.IsDirectory)
                 {
                     string pathToCreate = GetEntryPath(unzippath, theEntry.Name);
@@ -28,7 +28,7 @@ namespace Helpers
                         continue;
                     Directory.CreateDirectory(pathToCreate);
                 }
-                else if (directoryName != string.Empty)
+                else if (fileName != string.Empty)
                 {
                     if (theEntry.CompressedSize == 0)
                         continue;

@@ -99,12 +99,12 @@ namespace Helpers
             // 读到最后一行为止，中间的空行没有 IRow，跳过
             while (i <= sheet.LastRowNum)
             {
-                IRow epRow = sheet.GetRow(i++);
-                if (epRow == null)
+                IRow row = sheet.GetRow(i++);
+                if (row == null)
                     continue;
                 DataRow dr = dt.NewRow();
 
-                FillDataRow(epRow, dr);
+                FillDataRow(row, dr);
                 dt.Rows.Add(dr);
             }
 
@@ -127,11 +127,11 @@ namespace Helpers
         {
             int i = 0;
 
-            int k = dr.Table.Columns.Count;
-            if (k > row.LastCellNum)
-                k = row.LastCellNum;
+            int count = dr.Table.Columns.Count;
+            if (count > row.LastCellNum)
+                count = row.LastCellNum;
 
-            while (i < k)
+            while (i < count)
             {
                 string val = GetCellValue(row.GetCell(i));
                 dr[i++] = val;
@@ -274,12 +274,12 @@ namespace Helpers
             {
                 IWorkbook workbook = null;
                 // 先读文件
-                FileStream fs1 = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                FileStream readStream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
                 if (extension == ".xls")
-                    workbook = new HSSFWorkbook(fs1);
+                    workbook = new HSSFWorkbook(readStream);
                 else
-                    workbook = new XSSFWorkbook(fs1);
+                    workbook = new XSSFWorkbook(readStream);
 
                 ISheet sheet = null;
 
@@ -295,17 +295,17 @@ namespace Helpers
                 DataTableToSheet(sheet, dt);
 
                 // 再写文件
-                FileStream fs2 = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-                fs2.Flush();
+                FileStream writeStream = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                writeStream.Flush();
 
-                workbook.Write(fs2);
+                workbook.Write(writeStream);
                 workbook = null;
 
-                fs2.Close();
-                fs2.Dispose();
+                writeStream.Close();
+                writeStream.Dispose();
 
-                fs1.Close();
-                fs1.Dispose();
+                readStream.Close();
+                readStream.Dispose();
             }          
         }
 
@@ -342,8 +342,8 @@ namespace Helpers
             int n = sheet.PhysicalNumberOfRows == 0 ? 0 : sheet.LastRowNum + 1;
             if (addHeader)
             {
-                IRow header_row = sheet.CreateRow(n++);
-                DataColumnsToSheet(dt, header_row);
+                IRow headerRow = sheet.CreateRow(n++);
+                DataColumnsToSheet(dt, headerRow);
             }
 
             foreach (DataRow dr in dt.Rows)

@@ -76,9 +76,9 @@ namespace Helpers
                 CreateFolder(folder);
 
             using (FileStream fs = new FileStream(destFilePath, FileMode.Create))
-            using (System.IO.Compression.DeflateStream uncompressedStream = new System.IO.Compression.DeflateStream(fs, System.IO.Compression.CompressionMode.Compress))
+            using (System.IO.Compression.DeflateStream compressedStream = new System.IO.Compression.DeflateStream(fs, System.IO.Compression.CompressionMode.Compress))
             {
-                uncompressedStream.Write(b, 0, b.Length);
+                compressedStream.Write(b, 0, b.Length);
             }
         }
 

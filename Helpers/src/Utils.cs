@@ -89,13 +89,13 @@ namespace Helpers
                     ls.Insert(0, user);
 
                     int index = 0;
-                    foreach (var i in ls)
-                        i.Id = index++;
+                    foreach (var item in ls)
+                        item.Id = index++;
                 }
 
                 SerializeHelper.BinarySerialize(filename, ls);
             }
-            catch(Exception ex)
+            catch(Exception)
             {
             }
         }
